@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" CodeBehind="News.aspx.cs" Inherits="ASPXCGI_FetchNews" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" CodeBehind="NewsUploadStatus.aspx.cs" Inherits="ASPXCGI_InitializeNewsPage" %>

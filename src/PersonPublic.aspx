@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" CodeBehind="PersonPublic.aspx.cs" Inherits="ASPXCGI_PersonPublic" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" CodeBehind="Profile.aspx.cs" Inherits="ASPXCGI_Profile" %>
