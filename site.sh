@@ -24,7 +24,13 @@ fi
 dotnet build StudentCenter.csproj -nologo -v q
 
 stop() {
-    for pid in $run/*.pid; do [ -f $pid ] && kill $(cat $pid) 2> /dev/null; rm -f $pid; done
+    for file in $run/*.pid; do
+        [ -f $file ] || continue
+        pid=$(cat $file)
+        rm -f $file
+        # The next start needs the ports that these free when they are gone
+        kill $pid 2> /dev/null && while kill -0 $pid 2> /dev/null; do sleep 0.2; done
+    done
 }
 mkdir -p $run
 stop
@@ -52,7 +58,7 @@ http {
 EOF
 setsid fastcgi-mono-server4 /applications=/:$root /socket=tcp:127.0.0.1:$((port + 1000)) > $run/fastcgi.log 2>&1 &
 echo $! > $run/fastcgi.pid
-setsid nginx -c $run/nginx.conf &
+setsid nginx -c $run/nginx.conf >> $run/nginx.log 2>&1 &
 # The first request to a page waits for Mono to compile it
 for i in $(seq 60); do
     [ "$(curl -s -o /dev/null -w '%{http_code}' -m 60 http://127.0.0.1:$port/src/PersonPublic.aspx)" = 302 ] && break
