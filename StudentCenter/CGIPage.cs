@@ -76,4 +76,11 @@ namespace StudentCenter
         {
         }
     }
+
+    public class AdminCGIPage : PersonCGIPage
+    {
+        public AdminCGIPage() : base(3)
+        {
+        }
+    }
 }

@@ -50,13 +50,13 @@ CREATE TABLE News (
 
 INSERT INTO Person (Username, Password, Role, Name, PreferredName, EmailAddress, AboutMe) VALUES
     ('admin', SHA2('admin123', 256), 3, 'Alan Admin', 'Alan', 'admin@school.example', ''),
-    ('prof', SHA2('prof123', 256), 2, 'Paula Prof', 'Paula', 'prof@school.example', 'Teaches mathematics.'),
+    ('prof', SHA2('prof123', 256), 2, 'Paula O''Neil', 'Paula', 'prof@school.example', 'Teaches mathematics.'),
     ('alice', SHA2('alice123', 256), 1, 'Alice Archer', 'Alice', 'alice@school.example', 'Likes algebra.'),
-    ('bob', SHA2('bob123', 256), 1, 'Bob Baker', 'Bob', 'bob@school.example', '');
+    ('bob', SHA2('bob123', 256), 1, 'Bob O''Brien', 'Bob', 'bob@school.example', '');
 
 INSERT INTO Course (CourseCode, Title, Grade, Term, ProfessorID, Credits) VALUES
     ('MATH101', 'Algebra', 10, 'Fall', 2, 3),
-    ('MATH102', 'Geometry', 10, 'Fall', 2, 3),
+    ('MATH102', 'Euclid''s Geometry', 10, 'Fall', 2, 3),
     ('PHYS101', 'Mechanics', 11, 'Spring', 2, 4.5);
 
 INSERT INTO CourseTime (CourseID, Weekday, StartTime) VALUES

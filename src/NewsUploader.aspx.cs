@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using StudentCenter;
 
-public partial class ASPXCGI_UploadNews : CGIPage
+public partial class ASPXCGI_UploadNews : AdminCGIPage
 {
     protected override void OnLoad(EventArgs e)
     {

@@ -23,7 +23,7 @@ public partial class ASPXCGI_ProfessorSchedule : ProfessorCGIPage
                 }
                 jsObject.AppendFormat(
                     "['{0}','{1}',{2},{3},{4}]",
-                    course.CourseCode, course.Title, course.Grade, course.Credits, ConvertCourseTimesListToJson(course));
+                    Tools.Web.EncodeStringForJavaScript(course.CourseCode), Tools.Web.EncodeStringForJavaScript(course.Title), course.Grade, course.Credits, ConvertCourseTimesListToJson(course));
             }
             jsObject.Append("]");
         }

@@ -42,8 +42,8 @@ public partial class ASPXCGI_StudentCourse : StudentCGIPage
                 }
                 jsObject.AppendFormat(
                     "[{0},'{1}','{2}',{3},'{4}',{5}, {6}]",
-                    course.CourseID, course.CourseCode, course.Title, course.ProfessorID,
-                    course.ProfessorName, course.Credits, ConvertCourseTimesListToJson(course));
+                    course.CourseID, Tools.Web.EncodeStringForJavaScript(course.CourseCode), Tools.Web.EncodeStringForJavaScript(course.Title), course.ProfessorID,
+                    Tools.Web.EncodeStringForJavaScript(course.ProfessorName), course.Credits, ConvertCourseTimesListToJson(course));
             }
             jsObject.Append("]");
         }
@@ -71,7 +71,7 @@ public partial class ASPXCGI_StudentCourse : StudentCGIPage
                 }
                 jsObject.AppendFormat(
                     "[{0},'{1}','{2}',{3},'{4}',{5},{6},{7}",
-                    course.CourseID, course.CourseCode, course.Title, course.ProfessorID, course.ProfessorName,
+                    course.CourseID, Tools.Web.EncodeStringForJavaScript(course.CourseCode), Tools.Web.EncodeStringForJavaScript(course.Title), course.ProfessorID, Tools.Web.EncodeStringForJavaScript(course.ProfessorName),
                     course.Credits, course.ScheduleID, ConvertCourseTimesListToJson(course));
                 jsObject.Append("]");
             }

@@ -3,7 +3,7 @@ using StudentCenter;
 using System.Collections.Generic;
 using System.Text;
 
-public partial class ASPXCGI_CourseManage : CGIPage
+public partial class ASPXCGI_CourseManage : AdminCGIPage
 {
     protected override void OnLoad(EventArgs e)
     {
@@ -50,7 +50,7 @@ public partial class ASPXCGI_CourseManage : CGIPage
                 jsObject.AppendFormat(
                    "{{CourseID:{0}, Code:'{1}', Title:'{2}', Grade:{3}, Term:'{4}', ProfessorID:{5}, ProfessorName:'{6}', Credits:{7}}}",
                    course.CourseID, Tools.Web.EncodeStringForJavaScript(course.CourseCode), Tools.Web.EncodeStringForJavaScript(course.Title),
-                   course.Grade, course.Term, course.ProfessorID, Tools.Web.EncodeStringForJavaScript(course.ProfessorName), course.Credits
+                   course.Grade, Tools.Web.EncodeStringForJavaScript(course.Term), course.ProfessorID, Tools.Web.EncodeStringForJavaScript(course.ProfessorName), course.Credits
                 );
             }
             
@@ -58,7 +58,7 @@ public partial class ASPXCGI_CourseManage : CGIPage
         }
         catch (Exception ex)
         {
-            jsObject.Append(logError(ex));
+            jsObject.Clear().Append(logError(ex));
         }
 
         Tools.Web.ResponseJsObjectString(Page, jsObject.ToString());
@@ -176,14 +176,14 @@ public partial class ASPXCGI_CourseManage : CGIPage
                 {
                     jsObject.Append(",");
                 }
-                jsObject.AppendFormat("[{0},'{1}']", teacher.ProfessorID, teacher.ProfessorName);
+                jsObject.AppendFormat("[{0},'{1}']", teacher.ProfessorID, Tools.Web.EncodeStringForJavaScript(teacher.ProfessorName));
             }
 
             jsObject.Append("]");
         }
         catch (Exception ex)
         {
-            jsObject.Append(logError(ex));
+            jsObject.Clear().Append(logError(ex));
         }
 
         Tools.Web.ResponseJsObjectString(Page, jsObject.ToString());

@@ -39,7 +39,7 @@ public partial class ASPXCGI_ProfessorGrading : ProfessorCGIPage
                     output.Append(",");
                 }
 
-                output.AppendFormat("{{CourseTitle:'{0}', CourseCode:'{1}', CourseID:{2}}}", course.Title, course.CourseCode, course.CourseID);
+                output.AppendFormat("{{CourseTitle:'{0}', CourseCode:'{1}', CourseID:{2}}}", Tools.Web.EncodeStringForJavaScript(course.Title), Tools.Web.EncodeStringForJavaScript(course.CourseCode), course.CourseID);
             }
 
             output.Append("]");
@@ -68,7 +68,7 @@ public partial class ASPXCGI_ProfessorGrading : ProfessorCGIPage
                     output.Append(",");
                 }                
 
-                output.AppendFormat("{{ScheduleID:'{0}', StudentName:'{1}', Score:'{2}'}}", student.ScheduleID, student.StudentName, student.Score);
+                output.AppendFormat("{{ScheduleID:'{0}', StudentName:'{1}', Score:'{2}'}}", student.ScheduleID, Tools.Web.EncodeStringForJavaScript(student.StudentName), student.Score);
             }
 
             output.Append("]");

@@ -85,6 +85,8 @@ public class SiteTests
         Assert.Equal("/Login.html", Location(nobody.Send("src/GetGrade.aspx")));
         Assert.Equal("/Login.html", Location(student.Send("src/sGrade.aspx?Type=LoadCourseList&ID=2")));
         Assert.Equal("/Login.html", Location(professor.Send("src/StudentSchedule.aspx?Type=GetSelectedCourses&ID=3")));
+        Assert.Equal("/Login.html", Location(nobody.Post("src/NewsUploader.aspx", "NewsTitle", "Anyone's", "NewsContent", "Body")));
+        Assert.Equal("/Login.html", Location(professor.Send("src/modify_courses.aspx?Type=DeleteCourse&CourseID=3")));
     }
 
     [Fact]
@@ -98,7 +100,7 @@ public class SiteTests
     [Fact]
     public void PostedNewsComesFirstWithItsTitleEncoded()
     {
-        var admin = new User();
+        var admin = new User("admin", "admin123");
         var response = admin.Post("src/NewsUploader.aspx", "NewsTitle", "Say \"hi\" 'now'", "NewsContent", "Body");
         Assert.Equal("/NewsUploader.html", Location(response));
         Assert.Equal("1", admin.Cookie("NewsPostStatus"));
@@ -110,7 +112,7 @@ public class SiteTests
     [Fact]
     public void NewsWithoutTitleIsNotStored()
     {
-        var admin = new User();
+        var admin = new User("admin", "admin123");
         admin.Post("src/NewsUploader.aspx", "NewsContent", "Body");
         Assert.Equal("-1", admin.Cookie("NewsPostStatus"));
     }
@@ -194,12 +196,12 @@ public class SiteTests
     public void StudentChoosesAndDropsACourse()
     {
         var bob = new User("bob", "bob123");
-        Assert.Contains("[2,'MATH102','Geometry',2,'Paula Prof',3, ['Tue2']]", bob.Get("src/StudentSchedule.aspx?Type=GetSelectableCourses&ID=4"));
+        Assert.Contains("[2,'MATH102','Euclid\\u0027s Geometry',2,'Paula O\\u0027Neil',3, ['Tue2']]", bob.Get("src/StudentSchedule.aspx?Type=GetSelectableCourses&ID=4"));
         var chosen = bob.Get("src/StudentSchedule.aspx?Type=SelectCourse&ID=4&CourseID=2");
         var scheduleID = Number(chosen, "ScheduleID");
         Assert.Equal("{ScheduleID:" + scheduleID + ", CourseTimesList:['Tue2']}", chosen);
         Assert.DoesNotContain("'MATH102'", bob.Get("src/StudentSchedule.aspx?Type=GetSelectableCourses&ID=4"));
-        Assert.Contains("[2,'MATH102','Geometry',2,'Paula Prof',3," + scheduleID + ",['Tue2']]", bob.Get("src/StudentSchedule.aspx?Type=GetSelectedCourses&ID=4"));
+        Assert.Contains("[2,'MATH102','Euclid\\u0027s Geometry',2,'Paula O\\u0027Neil',3," + scheduleID + ",['Tue2']]", bob.Get("src/StudentSchedule.aspx?Type=GetSelectedCourses&ID=4"));
         Assert.Equal("{Success:1}", bob.Get("src/StudentSchedule.aspx?Type=DropCourse&ID=4&ScheduleID=" + scheduleID));
         Assert.DoesNotContain("'MATH102'", bob.Get("src/StudentSchedule.aspx?Type=GetSelectedCourses&ID=4"));
     }
@@ -209,13 +211,13 @@ public class SiteTests
     {
         var alice = new User("alice", "alice123");
         Assert.Equal("{Fail:1}", alice.Get("src/StudentSchedule.aspx?Type=DropCourse&ID=3&ScheduleID=3"));
-        Assert.Contains("StudentName:'Bob Baker'", new User("prof", "prof123").Get("src/sGrade.aspx?Type=LoadGradingList&CourseID=1"));
+        Assert.Contains("StudentName:'Bob O\\u0027Brien'", new User("prof", "prof123").Get("src/sGrade.aspx?Type=LoadGradingList&CourseID=1"));
     }
 
     [Fact]
     public void ProfessorSeesTheTimetable()
     {
-        Assert.StartsWith("[['MATH101','Algebra',10,3,['Mon1','Wed3']],['MATH102','Geometry',10,3,['Tue2']],",
+        Assert.StartsWith("[['MATH101','Algebra',10,3,['Mon1','Wed3']],['MATH102','Euclid\\u0027s Geometry',10,3,['Tue2']],",
             new User("prof", "prof123").Get("src/ProfessorSchedule.aspx?ID=2"));
     }
 
@@ -223,18 +225,18 @@ public class SiteTests
     public void ProfessorLoadsCourseAndGradingLists()
     {
         var professor = new User("prof", "prof123");
-        Assert.StartsWith("[{CourseTitle:'Algebra', CourseCode:'MATH101', CourseID:1},{CourseTitle:'Geometry', CourseCode:'MATH102', CourseID:2},",
+        Assert.StartsWith("[{CourseTitle:'Algebra', CourseCode:'MATH101', CourseID:1},{CourseTitle:'Euclid\\u0027s Geometry', CourseCode:'MATH102', CourseID:2},",
             professor.Get("src/sGrade.aspx?Type=LoadCourseList&ID=2"));
-        Assert.Equal("[{ScheduleID:'1', StudentName:'Alice Archer', Score:'90'},{ScheduleID:'3', StudentName:'Bob Baker', Score:''}]",
+        Assert.Equal("[{ScheduleID:'1', StudentName:'Alice Archer', Score:'90'},{ScheduleID:'3', StudentName:'Bob O\\u0027Brien', Score:''}]",
             professor.Get("src/sGrade.aspx?Type=LoadGradingList&CourseID=1"));
     }
 
     [Fact]
     public void AdminAddsChangesAndDeletesACourseWithItsTimes()
     {
-        var admin = new User();
+        var admin = new User("admin", "admin123");
         var page = "src/modify_courses.aspx?Type=";
-        Assert.Equal("[[2,'Paula Prof']]", admin.Get(page + "GetProfessorList"));
+        Assert.Equal("[[2,'Paula O\\u0027Neil']]", admin.Get(page + "GetProfessorList"));
         var added = admin.Post(page + "AddNewCourse", "Code", "CS101", "Title", "Programming", "Grade", "12",
             "Term", "Fall", "ProfessorID", "2", "Credits", "3.5", "TimeTable", "Mon1,Wed3,Fri4").Content.ReadAsStringAsync().Result;
         var courseID = Number(added, "CourseID");
@@ -242,8 +244,8 @@ public class SiteTests
         Assert.Matches(@"^\[\{CourseTimeID:\d+, Time:'Mon1'\},\{CourseTimeID:\d+, Time:'Wed3'\},\{CourseTimeID:\d+, Time:'Fri4'\}\]$",
             admin.Get(page + "GetCourseTimes&CourseID=" + courseID));
         Assert.Equal("{Success:1}", admin.Post(page + "UpdateCourse", "CourseID", courseID.ToString(), "Code", "CS102", "Title", "Programming II",
-            "Grade", "11", "Term", "Spring", "ProfessorID", "2", "Credits", "4", "TimeTable", "Tue2").Content.ReadAsStringAsync().Result);
-        Assert.Contains("{CourseID:" + courseID + ", Code:'CS102', Title:'Programming II', Grade:11, Term:'Spring', ProfessorID:2, ProfessorName:'Paula Prof', Credits:4}",
+            "Grade", "11", "Term", "Spring '27", "ProfessorID", "2", "Credits", "4", "TimeTable", "Tue2").Content.ReadAsStringAsync().Result);
+        Assert.Contains("{CourseID:" + courseID + ", Code:'CS102', Title:'Programming II', Grade:11, Term:'Spring \\u002727', ProfessorID:2, ProfessorName:'Paula O\\u0027Neil', Credits:4}",
             admin.Get(page + "GetCourseList"));
         Assert.Matches(@"^\[\{CourseTimeID:\d+, Time:'Tue2'\}\]$", admin.Get(page + "GetCourseTimes&CourseID=" + courseID));
         new User("bob", "bob123").Get("src/StudentSchedule.aspx?Type=SelectCourse&ID=4&CourseID=" + courseID);
