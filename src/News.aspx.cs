@@ -8,7 +8,7 @@ public partial class ASPXCGI_FetchNews : CGIPage
 
         base.OnLoad(e);
 
-        string output = null;
+        string output;
 
         try
         {

@@ -95,7 +95,7 @@ public partial class ASPXCGI_CourseManage : AdminCGIPage
             retVal = logError(ex);
         }
 
-        Tools.Web.ResponseJsObjectString(Page, retVal.ToString());
+        Tools.Web.ResponseJsObjectString(Page, retVal);
     }
 
     private void GetPostCourseTimes(Course c)
@@ -213,7 +213,7 @@ public partial class ASPXCGI_CourseManage : AdminCGIPage
             retVal = logError(ex);
         }
 
-        Tools.Web.ResponseJsObjectString(Page, retVal.ToString());
+        Tools.Web.ResponseJsObjectString(Page, retVal);
     }
 
     private void GetCourseTimes()
