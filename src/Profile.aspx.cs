@@ -85,8 +85,6 @@ public partial class ASPXCGI_Profile : PersonCGIPage
             byte[] picContent = null;
             if (Request.Files.Count > 0 && Request.Files[0].ContentLength > 0)
             {
-                var fileLocation = Request.Files[0].FileName;
-                var fileName = System.IO.Path.GetFileName(fileLocation);
                 picContent = new byte[Request.Files[0].ContentLength];
                 Request.Files[0].InputStream.Read(picContent, 0, Request.Files[0].ContentLength);
             }
@@ -104,10 +102,10 @@ public partial class ASPXCGI_Profile : PersonCGIPage
                 Response.Cookies.Add(newNamesCookie);
             }
 
-            this.Page.Response.CacheControl = "no-cache";
-            this.Page.Response.AddHeader("Pragma", "No-Cache");
+            Response.CacheControl = "no-cache";
+            Response.AddHeader("Pragma", "No-Cache");
             Response.Redirect(Request.UrlReferrer.ToString());
-            this.Page.Response.End();
+            Response.End();
         }
         catch (Exception ex)
         {
